@@ -65,8 +65,9 @@ namespace ASPNetFlash.Tests
 		[Fact]
 		public void FlashVariablesReachFlashVars()
 		{
-			Assert.Contains("<param name='flashvars' value='greeting=Hello+%26+welcome&amp;aspnetflash_xml=", m_host.Get("Default.aspx"));
-			Assert.Contains("&amp;aspnetflash_controlID=Movie&amp;aspnetflash_controlUID=Movie&amp;' />", m_host.Get("Default.aspx"));
+			string str_page = m_host.Get("Default.aspx");
+			Assert.Contains("<param name='flashvars' value='greeting=Hello+%26+welcome&amp;aspnetflash_xml=", str_page);
+			Assert.Contains("&amp;aspnetflash_controlID=Movie&amp;aspnetflash_controlUID=Movie&amp;' />", str_page);
 		}
 
 		[Theory]
