@@ -142,7 +142,8 @@ namespace ASPNetFlash
 			string str_saveToPath;
 			// For c:\site\bin this yields c:\site\. The file name below is appended without a
 			// separator, so this trailing backslash is what divides them.
-			str_saveToPath = str_assemblyPath.Replace("\\bin", "\\");
+			int int_binIndex = str_assemblyPath.LastIndexOf("\\bin");
+			str_saveToPath = (int_binIndex < 0) ? str_assemblyPath : str_assemblyPath.Remove(int_binIndex, 4).Insert(int_binIndex, "\\");
 
 			// Note: To ensure that we don't clash with other versions of ASP.NETFlash, we use the version-specific script name
 			// for the final filename. If there's a script already in place called aspnetflash.2.1.vbs, we don't want to overwrite
@@ -220,7 +221,8 @@ namespace ASPNetFlash
 			
 			// Create a path for our new script.
 			string str_saveToPath;
-			str_saveToPath = str_assemblyPath.Replace("\\bin", "\\");
+			int int_binIndex = str_assemblyPath.LastIndexOf("\\bin");
+			str_saveToPath = (int_binIndex < 0) ? str_assemblyPath : str_assemblyPath.Remove(int_binIndex, 4).Insert(int_binIndex, "\\");
 
 			// Note: To ensure that we don't clash with other versions of ASP.NETFlash, we use the version-specific script name
 			// for the final filename. If there's a script already in place called aspnetflash.2.1.vbs, we don't want to overwrite

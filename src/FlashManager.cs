@@ -279,7 +279,7 @@ namespace ASPNetFlash
 				// period. Otherwise it is rejected and the stored version stays the same.
 				if(!r.IsMatch(version_string) || version_string.EndsWith(".")){
 					// Error!:
-						System.Windows.Forms.MessageBox.Show("Please use only Numerals and periods in your version definition. (Ex: 10.1)");
+						throw new ArgumentException("Please use only Numerals and periods in your version definition. (Ex: 10.1)", "value");
 				} else {
 					mstr_playerVersion = version_string;
 					// Setting an explicit version other than "0" turns auto-detect off. Setting
@@ -648,7 +648,7 @@ namespace ASPNetFlash
 						// a=1, b=x y gives "a=1&amp;b=x+y&amp;".
 						string fvVal = (System.Web.HttpContext.Current.Server.UrlEncode(flashVar.Value) + "").Replace("'", "%27");
 
-						if (fvName != null || fvName != "" || fvVal != null || fvVal != "") {
+						if (fvName != null && fvName != "" && fvVal != null && fvVal != "") {
 							fvString = (fvString + fvName + "=" + fvVal + "&amp;");					
 						}
 					}
@@ -755,7 +755,7 @@ namespace ASPNetFlash
 						string fvName = System.Web.HttpContext.Current.Server.UrlEncode(flashVar.Name);
 						string fvVal = (System.Web.HttpContext.Current.Server.UrlEncode(flashVar.Value) + "").Replace("'", "%27");
 
-						if (fvName != null || fvName != "" || fvVal != null || fvVal != "") {
+						if (fvName != null && fvName != "" && fvVal != null && fvVal != "") {
 							fvString = (fvString + fvName + "=" + fvVal + "&amp;");					
 						}
 					}

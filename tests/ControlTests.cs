@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.IO.Compression;
-using System.Threading;
-using System.Windows.Forms;
 using ASPNetFlash.FlashTools;
 using Xunit;
 
@@ -23,20 +21,7 @@ namespace ASPNetFlash.Tests
 			movie.PlayerVersion = "9,2";
 			Assert.Equal("9.2", movie.PlayerVersion);
 
-			// The refusal shows a message box: close it once it is open.
-			bool bin_shown = false;
-			Thread closer = new Thread(() => {
-				for (int i = 0; i < 200 && !bin_shown; i++, Thread.Sleep(100)) {
-					foreach (Form form in Application.OpenForms) {
-						bin_shown = true;
-						form.BeginInvoke(new Action(form.Close));
-					}
-				}
-			});
-			closer.Start();
-			movie.PlayerVersion = "10.";
-			closer.Join();
-			Assert.True(bin_shown);
+			Assert.Throws<ArgumentException>(() => movie.PlayerVersion = "10.");
 			Assert.Equal("9.2", movie.PlayerVersion);
 		}
 

@@ -17,6 +17,7 @@
 			Movie.DataSource = reader;
 		}
 		Movie.DebugMode = Request.QueryString["debug"] == "true";
+		Movie.FlashVariables.SetValueByName("empty", "");
 	}
 </script>
 <form runat="server"><aspnetflash:Flash ID="Movie" runat="server" MovieURL="movie.swf" /></form>
