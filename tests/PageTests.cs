@@ -68,8 +68,6 @@ namespace ASPNetFlash.Tests
 			string str_page = m_host.Get("Default.aspx");
 			Assert.Contains("<param name='flashvars' value='greeting=Hello+%26+welcome&amp;aspnetflash_xml=", str_page);
 			Assert.Contains("&amp;aspnetflash_controlID=Movie&amp;aspnetflash_controlUID=Movie&amp;' />", str_page);
-			Assert.DoesNotContain("empty=", m_host.Get("Xml.aspx?source=text"));
-			Assert.DoesNotContain("empty=", m_host.Get("Xml.aspx?source=text&debug=true"));
 		}
 
 		[Theory]

@@ -17,7 +17,6 @@
 			Movie.DataSource = reader;
 		}
 		Movie.DebugMode = Request.QueryString["debug"] == "true";
-		Movie.FlashVariables.SetValueByName("empty", "");
 	}
 </script>
 <form runat="server"><aspnetflash:Flash ID="Movie" runat="server" MovieURL="movie.swf" /></form>
