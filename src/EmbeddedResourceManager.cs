@@ -84,9 +84,8 @@ namespace ASPNetFlash
 				str_path = UnpackEmbeddedScriptToFile(str_scriptName, str_resourceVersion, bin_overwrite);
 				return(new EmbeddedResource(str_path, true));
 				
-			} catch (System.Exception ex) {
+			} catch (System.Exception) {
 				// Unable to create directory, e.g. running under Web hosting provider.
-                _ = ex.Message;
 
 				// Save the script inline
 				string str_scriptSource;
@@ -204,8 +203,8 @@ namespace ASPNetFlash
 			// The buffer is sized from the stream length, so the resource must fit in an int-sized
 			// array.
 			byte[] bytes_fileContents = new byte[(int) str_embeddedResource.Length];
-			using (BinaryReader br_embeddeReader = new BinaryReader(str_embeddedResource)) {
-				br_embeddeReader.Read(bytes_fileContents, 0, (int) str_embeddedResource.Length);
+			using (BinaryReader br_embeddedReader = new BinaryReader(str_embeddedResource)) {
+				br_embeddedReader.Read(bytes_fileContents, 0, (int) str_embeddedResource.Length);
 			}
 
 			// Save resource to the directory above the assembly's bin directory. We're running within 
