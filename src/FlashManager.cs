@@ -55,10 +55,10 @@ namespace ASPNetFlash
 
 			// retrieve the delegate that is hooked to our event 
 			// and invoke the delegate to fire all of it's attached event routines
-			ActionScriptEventHandler debugLogDataHandler = (ActionScriptEventHandler)Events[m_ActionScriptEvent];
+			ActionScriptEventHandler actionScriptEventHandler = (ActionScriptEventHandler)Events[m_ActionScriptEvent];
 			// With no subscribers the lookup is null, and the event is dropped without error.
-			if (debugLogDataHandler != null) {
-				debugLogDataHandler(this, new ActionScriptEventArgs(str_eventID, str_eventParams));
+			if (actionScriptEventHandler != null) {
+				actionScriptEventHandler(this, new ActionScriptEventArgs(str_eventID, str_eventParams));
 			}
 		}
 		
@@ -695,10 +695,10 @@ namespace ASPNetFlash
 					// changes.
 					string str_realResourcePathPart = "Resources.Flash.aspnetflash_flash_DebugConsole." + FlashResourceVersion + ".swf";
 
-					EmbeddedResourceManager resourceCollection = new EmbeddedResourceManager(
+					EmbeddedResourceManager resourceManager = new EmbeddedResourceManager(
 						typeof(ASPNetFlash.Flash));
 	
-					EmbeddedResource resourceItem = resourceCollection.UnpackEmbeddedResource(
+					EmbeddedResource resourceItem = resourceManager.UnpackEmbeddedResource(
 						str_realResourcePathFull, 
 										FlashResourceVersion, false);
 
@@ -1025,7 +1025,7 @@ namespace ASPNetFlash
 			if(DebugMode  && str_clientID == mstr_debugObjectClientID){
 				// This control adds a closing tag last. It is emitted after the debug help
 				// content.
-				System.Web.UI.LiteralControl objectTagAlternativeOpen = new System.Web.UI.LiteralControl("</div>");
+				System.Web.UI.LiteralControl objectTagAlternativeClose = new System.Web.UI.LiteralControl("</div>");
 
 				System.Web.UI.LiteralControl objectTagOpen = new System.Web.UI.LiteralControl("<div id='" + str_clientID + "_HTMLAlternative' style='width: 400px; text-align: left;'>");
 				this.Controls.Add(objectTagOpen);
@@ -1058,7 +1058,7 @@ namespace ASPNetFlash
 				this.Controls.Add(new System.Web.UI.LiteralControl("</div>"));	
 				
 
-				this.Controls.Add(objectTagAlternativeOpen);
+				this.Controls.Add(objectTagAlternativeClose);
 			} else {
 				base.CreateHTMLAlternativeControls(str_clientID);
 			}
