@@ -463,7 +463,7 @@ namespace ASPNetFlash
 		}
 
 		/// <summary>
-		/// Return MediaManager.FlashVarsItemCollection object containing Flash Variables.
+		/// Return the FlashVarsItemCollection object containing Flash Variables.
 		/// </summary>
 		public virtual FlashVarsItemCollection FlashVariables
 		{
@@ -532,8 +532,7 @@ namespace ASPNetFlash
 					string ControlViewStateID = UniqueID + "$aspnetflash_viewState" ;
                     // Reads the posted hidden field named in CreateChildControls. If there is no
                     // request or form, the value is null or "".
-                    String ControlViewState = System.Web.HttpContext.Current.Request.Form[ControlViewStateID];
-					return ControlViewState;
+                    return System.Web.HttpContext.Current.Request.Form[ControlViewStateID];
 				} catch {
 					return "";
 				}
@@ -1209,7 +1208,7 @@ namespace ASPNetFlash
 
 
 		/// <summary>
-		/// Flash File Versioning - Increment if the Debug Console Flash complied file changes.
+		/// Flash File Versioning - Increment if the Debug Console Flash compiled file changes.
 		/// </summary>
 		protected string FlashResourceVersion {
 			// Raise this when the debug console SWF changes, because it becomes part of that
